@@ -1,0 +1,34 @@
+using System;
+
+namespace WLAN_Access_Point.Commands
+{
+    public class RelayCommand<T> : ObservableCommand
+    {
+        private Action<T> methodToExecute;
+        private Func<T, bool> canExecuteFunc;
+
+        public RelayCommand(Action<T> methodToExecute, Func<T, bool> canExecuteFuncton) : base(null)
+        {
+            this.methodToExecute = methodToExecute;
+            canExecuteFunc = canExecuteFuncton;
+        }
+
+        public RelayCommand(Action<T> methodToExecute) : this(methodToExecute, null) { }
+
+        public override bool CanExecute(object parameter)
+        {
+            // A null argument or one of another type fails this check, so the command is disabled.
+            if (!(parameter is T))
+                return false;
+
+            return canExecuteFunc is null ? true : canExecuteFunc((T)parameter);
+        }
+
+        protected override void ExecuteCommand(object parameter)
+        {
+            // Arguments that are not a T are silently ignored.
+            if (parameter is T)
+                methodToExecute((T)parameter);
+        }
+    }
+}
