@@ -2,6 +2,28 @@ using System;
 
 namespace WLAN_Access_Point.Commands
 {
+    public class RelayCommand : ObservableCommand
+    {
+        private Action methodToExecute;
+        private Func<bool> canExecuteFunc;
+
+        public RelayCommand(Action methodToExecute, Func<bool> canExecuteFunction) : base(null)
+        {
+            this.methodToExecute = methodToExecute;
+            canExecuteFunc = canExecuteFunction;
+        }
+
+        public override bool CanExecute(object parameter)
+        {
+            return canExecuteFunc is null ? true : canExecuteFunc();
+        }
+
+        protected override void ExecuteCommand(object parameter)
+        {
+            methodToExecute();
+        }
+    }
+
     public class RelayCommand<T> : ObservableCommand
     {
         private Action<T> methodToExecute;

@@ -101,6 +101,7 @@ namespace WLAN_Access_Point.ViewModels
                 //Invoke CanExecute-ChangedEventHandler
                 StartCommand.RaiseCanExecuteChanged();
                 StopCommand.RaiseCanExecuteChanged();
+                SaveSettingsCommand.RaiseCanExecuteChanged();
             }
         }
 
@@ -163,6 +164,8 @@ namespace WLAN_Access_Point.ViewModels
             set
             {
                 AccessPoint.Passphrase = value;
+                PasswordStatus = String.IsNullOrEmpty(value) ? "Enter a passphrase" :
+                    value.Length < 8 ? "The passphrase needs at least 8 characters" : String.Empty;
                 RaisePropertyChanged();
             }
         }
