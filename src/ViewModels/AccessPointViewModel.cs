@@ -226,7 +226,8 @@ namespace WLAN_Access_Point.ViewModels
         private void LogMessage(String Message, MessageType MessageType = MessageType.Info)
         {
             EventLogger.WriteEntry(Message, MessageType);
-            Messages.Add(new MessageViewModel(Message, MessageType));
+            lock (MessagesLock)
+                Messages.Add(new MessageViewModel(Message, MessageType));
         }
 
         private void AccessPoint_AdvertisementStopped(object sender, String e)
@@ -272,16 +273,20 @@ namespace WLAN_Access_Point.ViewModels
             LogMessage(e.Message);
 
             // Only the first matching entry is removed. A device not in the list is ignored.
-            var device = ConnectedDevices.Where(x => x.WifiDirectDevice.Equals(e.Device)).FirstOrDefault();
+            lock (DevicesLock)
+            {
+                var device = ConnectedDevices.Where(x => x.WifiDirectDevice.Equals(e.Device)).FirstOrDefault();
 
-            if (!(device is null))
-                ConnectedDevices.Remove(device);
+                if (!(device is null))
+                    ConnectedDevices.Remove(device);
+            }
         }
 
         private void AccessPoint_DeviceConnected(object sender, DeviceEventArgs e)
         {
             LogMessage(e.Message);
-            ConnectedDevices.Add(new WifiDirectDeviceViewModel(e.Device, e.RemoteHostName));
+            lock (DevicesLock)
+                ConnectedDevices.Add(new WifiDirectDeviceViewModel(e.Device, e.RemoteHostName));
         }
 
         private void StopAcessPoint()
