@@ -29,10 +29,10 @@ namespace WLAN_Access_Point.Commands
         private Action<T> methodToExecute;
         private Func<T, bool> canExecuteFunc;
 
-        public RelayCommand(Action<T> methodToExecute, Func<T, bool> canExecuteFuncton) : base(null)
+        public RelayCommand(Action<T> methodToExecute, Func<T, bool> canExecuteFunction) : base(null)
         {
             this.methodToExecute = methodToExecute;
-            canExecuteFunc = canExecuteFuncton;
+            canExecuteFunc = canExecuteFunction;
         }
 
         public RelayCommand(Action<T> methodToExecute) : this(methodToExecute, null) { }
