@@ -46,7 +46,7 @@ namespace WLAN_Access_Point.ViewModels
             AccessPoint.AdvertisementStopped += AccessPoint_AdvertisementStopped;
             AccessPoint.AsyncException += AccessPoint_AsyncException;
 
-            StopCommand = new RelayCommand(StopAcessPoint, () => AccessPointRunning);
+            StopCommand = new RelayCommand(StopAccessPoint, () => AccessPointRunning);
 
             // Handlers for access point and USB events may add to or remove from these collections
             // off the UI thread. WPF takes these locks when it reads them.
@@ -88,7 +88,7 @@ namespace WLAN_Access_Point.ViewModels
             }
             else if (e.DeviceStatus == DeviceStatus.Disconnected && AccessPointRunning)
             {
-                StopAcessPoint();
+                StopAccessPoint();
             }
         }
 
@@ -289,7 +289,7 @@ namespace WLAN_Access_Point.ViewModels
                 ConnectedDevices.Add(new WifiDirectDeviceViewModel(e.Device, e.RemoteHostName));
         }
 
-        private void StopAcessPoint()
+        private void StopAccessPoint()
         {
             LogMessage("Stopping accesspoint...");
             AccessPoint.Stop();
